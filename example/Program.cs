@@ -6,7 +6,7 @@ using UnityEngine;
 
 public static class Program
 {
-	static string Num(float f) { return (f == 0 ? 0 : f).ToString("0.##", CultureInfo.InvariantCulture); }
+	static string Num(float f) { return (Math.Round(f, 2) + 0.0).ToString("0.##", CultureInfo.InvariantCulture); }
 	static string Vec(Vector3 v) { return Num(v.x) + " " + Num(v.y) + " " + Num(v.z); }
 	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 

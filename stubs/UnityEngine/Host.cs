@@ -199,13 +199,12 @@ namespace UnityEngine
 				o.transform.position += body.velocity * dt;
 			}
 			List<Collider> colliders = Colliders();
+			List<Rigidbody> bodies = colliders.ConvertAll(c => c.attachedRigidbody);
 			HashSet<Tuple<Collider, Collider>> now = new HashSet<Tuple<Collider, Collider>>();
 			for (int i = 0; i < colliders.Count; i++) {
 				for (int j = i + 1; j < colliders.Count; j++) {
 					Collider a = colliders[i], b = colliders[j];
-					if (!a.isTrigger && !b.isTrigger) continue;
-					Rigidbody bodyA = a.attachedRigidbody, bodyB = b.attachedRigidbody;
-					if ((bodyA == null && bodyB == null) || bodyA == bodyB || !Physics.Overlap(a, b)) continue;
+					if ((object)bodies[i] == (object)bodies[j] || (!a.isTrigger && !b.isTrigger) || !Physics.Overlap(a, b)) continue;
 					Tuple<Collider, Collider> pair = Tuple.Create(a, b);
 					now.Add(pair);
 					string message = touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter";

@@ -23,13 +23,14 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal List<Component> components = new List<Component>();
-		internal bool activeSelf = true;
+		public bool activeSelf { get; internal set; }
 		public string tag = "Untagged";
 		public Transform transform { get; private set; }
 
 		public GameObject(string name)
 		{
 			this.name = name;
+			activeSelf = true;
 			transform = (Transform)AddComponent(typeof(Transform));
 			Host.objects.Add(this);
 		}
