@@ -424,7 +424,7 @@ public class Checkpoint : MonoBehaviour {
 					// The range midpoint normalises the score: for min 0, max 20 and angle 10, the
 					// midpoint is 10 and tAngle is 100.
 					maxAngle = (max + min) / 2;
-					if(angle < maxAngle){
+					if(angle <= maxAngle){
 						offset = angle;
 					} else if(angle>maxAngle){
 						offset = max - angle;
