@@ -170,11 +170,9 @@ namespace UnityEngine
 			return received;
 		}
 
-		internal static bool Send(MonoBehaviour script, string name, object value)
+		internal static void Send(MonoBehaviour script, string name)
 		{
-			if (!script) return false;
-			Invoke(script, FindMethod(script, name, value), value);
-			return true;
+			if (script) Invoke(script, FindMethod(script, name, null), null);
 		}
 
 		internal static List<Collider> Colliders()

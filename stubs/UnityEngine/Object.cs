@@ -83,7 +83,7 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+		public string tag { get { return gameObject.tag; } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
@@ -136,7 +136,7 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time)
 		{
-			Host.invokes.Add(new KeyValuePair<float, Action>(Time.time + time, () => Host.Send(this, methodName, null)));
+			Host.invokes.Add(new KeyValuePair<float, Action>(Time.time + time, () => Host.Send(this, methodName)));
 		}
 	}
 
