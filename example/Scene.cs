@@ -37,6 +37,11 @@ public static class Scene
 		foreach (FieldInfo f in typeof(Parking).GetFields()) {
 			if (f.FieldType == typeof(AudioClip)) f.SetValue(parking, new AudioClip { name = f.Name });
 		}
+		parking._splashScreen.normal.background = Resources.Load<Texture2D>("Sponsor/splash_inicial");
+		parking._logoSponsor.normal.background = Resources.Load<Texture2D>("Sponsor/logo_mellerio_peque");
+		parking._btApple.normal.background = Resources.Load<Texture2D>("Sponsor/boton_apple");
+		parking._btGoogle.normal.background = Resources.Load<Texture2D>("Sponsor/boton_google");
+		parking._btQr.normal.background = Resources.Load<Texture2D>("Sponsor/qr_movil");
 		parking.qualityTextures = new[] { new Parking.MaterialQuality { material = new Material(), lowQ = new Texture2D { name = "lowQ" }, highQ = new Texture2D { name = "highQ" } } };
 
 		GameObject outside = Make("outsideCameraPosition", null, 0, 40, -90);
