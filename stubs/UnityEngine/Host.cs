@@ -118,6 +118,7 @@ namespace UnityEngine
 		static void Call(string message)
 		{
 			foreach (MonoBehaviour script in Scripts()) {
+				// Enabled is read again after Start, which may switch the script off.
 				if (script && script.enabled && script.gameObject.activeInHierarchy && Started(script) && script.enabled) {
 					Invoke(script, FindMethod(script, message, null), null);
 				}
