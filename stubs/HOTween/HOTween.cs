@@ -45,6 +45,7 @@ namespace Holoville.HOTween
 		int completedLoops;
 		TweenParms parms;
 		object[] starts, ends;
+		MemberInfo[] members;
 
 		internal Tweener(object target, float duration, TweenParms parms)
 		{
@@ -53,16 +54,14 @@ namespace Holoville.HOTween
 			this.parms = parms;
 		}
 
-		object Get(string name)
+		object Get(MemberInfo member)
 		{
-			FieldInfo f = target.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-			return f != null ? f.GetValue(target) : target.GetType().GetProperty(name).GetValue(target);
+			return member is FieldInfo ? ((FieldInfo)member).GetValue(target) : ((PropertyInfo)member).GetValue(target);
 		}
 
-		void Set(string name, object value)
+		void Set(MemberInfo member, object value)
 		{
-			FieldInfo f = target.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-			if (f != null) f.SetValue(target, value); else target.GetType().GetProperty(name).SetValue(target, value);
+			if (member is FieldInfo) ((FieldInfo)member).SetValue(target, value); else ((PropertyInfo)member).SetValue(target, value);
 		}
 
 		static object Lerp(object a, object b, float t)
@@ -96,7 +95,7 @@ namespace Holoville.HOTween
 			// Yoyo runs every other loop backwards.
 			if (parms.loopType == LoopType.Yoyo && completedLoops % 2 == 1) t = 1 - t;
 			for (int i = 0; i < starts.Length; i++) {
-				Set((string)parms.props[i][0], Lerp(starts[i], ends[i], Ease(parms.ease, t)));
+				Set(members[i], Lerp(starts[i], ends[i], Ease(parms.ease, t)));
 			}
 		}
 
@@ -108,9 +107,12 @@ namespace Holoville.HOTween
 				// where the one before it ended.
 				starts = new object[parms.props.Count];
 				ends = new object[parms.props.Count];
+				members = new MemberInfo[parms.props.Count];
 				for (int i = 0; i < starts.Length; i++) {
 					object[] prop = parms.props[i];
-					starts[i] = Get((string)prop[0]);
+					string name = (string)prop[0];
+					members[i] = (MemberInfo)target.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance) ?? target.GetType().GetProperty(name);
+					starts[i] = Get(members[i]);
 					ends[i] = (bool)prop[2] ? Add(starts[i], prop[1]) : prop[1];
 				}
 			}
