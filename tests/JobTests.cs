@@ -134,11 +134,11 @@ public class JobTests
 	{
 		NewGame();
 		Wait(2.9f);
-		Assert.Equal(0, Count("coin1_") + Count("coin2_") + Count("coin3_"));
+		Assert.Empty(CoinsMade());
 		Wait(0.3f);
-		GameObject coin = Host.SceneObjects().Single(o => o.name.StartsWith("coin") && o.name.Contains("_"));
+		GameObject coin = CoinsMade().Single();
 		Wait(3);
-		Assert.Equal(2, Count("coin1_") + Count("coin2_") + Count("coin3_"));
+		Assert.Equal(2, CoinsMade().Length);
 		CoinColision.coinType type = coin.GetComponent<CoinColision>().type;
 		Game.carlife = 50;
 		float clock = Lot.timeCount;

@@ -45,6 +45,17 @@ static class Play
 	public static bool Near(Vector3 a, Vector3 b) { return Vector3.Distance(a, b) < 0.01f; }
 	public static GameObject Find(string name) { return GameObject.Find(name); }
 	public static int Count(string prefix) { return Host.SceneObjects().Count(o => o.name.StartsWith(prefix)); }
+	public static GameObject[] CoinsMade() { return Host.SceneObjects().Where(o => o.name.StartsWith("coin") && o.name.Contains("_")).ToArray(); }
+
+	// A box collider with a tag, for the car to scan or run into.
+	public static GameObject Box(string tag, Vector3 at, Vector3 size)
+	{
+		GameObject o = new GameObject(tag) { tag = tag };
+		o.transform.position = at;
+		o.AddComponent<Collider>().size = size;
+		return o;
+	}
+
 	public static Parking Lot { get { return Find("parking").GetComponent<Parking>(); } }
 	public static Checkpoint Mark { get { return Find("checkpoint").GetComponent<Checkpoint>(); } }
 	public static Transform Player { get { return Find("Main Camera").GetComponent<CameraFollow>().followTransform; } }

@@ -49,10 +49,7 @@ public class RuleTests
 		Park(10);
 		Assert.Equal(14, Lot.timeCount, 1);
 		Lot.timeCount = 3;
-		Player.position = Mark.transform.position;
-		Player.rotation = Quaternion.Euler(0, 175, 0);
-		Host.Frame();
-		Host.Frame();
+		Park(5);
 		Assert.Equal(0, Lot.timeCount);
 	}
 
@@ -67,9 +64,7 @@ public class RuleTests
 	public void CrashCostsLifeAndThrowsTheCar(string tag, float speed, int life, int direction)
 	{
 		NewGame();
-		GameObject obstacle = new GameObject("obstacle") { tag = tag };
-		obstacle.AddComponent<Collider>().size = new Vector3(2, 1, 4);
-		obstacle.transform.position = Player.position + Player.forward * 4.25f;
+		Box(tag, Player.position + Player.forward * 4.25f, new Vector3(2, 1, 4));
 		Player.GetComponent<Rigidbody>().velocity = Player.forward * speed;
 		Wait(0.2f);
 		Assert.Equal(life, Game.carlife);

@@ -6,15 +6,6 @@ using static Play;
 // The scripts that the driving job rests on, each as the scene runs it.
 public class ScriptTests
 {
-	static GameObject Surface(string tag, Vector3 at, Vector3 size)
-	{
-		GameObject o = new GameObject("surface");
-		o.tag = tag;
-		o.transform.position = at;
-		o.AddComponent<Collider>().size = size;
-		return o;
-	}
-
 	[Fact]
 	public void CameraMovesTowardItsTargetAndLooksAtIt()
 	{
@@ -49,7 +40,7 @@ public class ScriptTests
 		Player.GetComponent<ChangeGravity2>().enabled = false;
 		// The car rolled onto its side, a GravityCurve wall below its wheels.
 		Player.rotation = Quaternion.Euler(0, 0, 90);
-		GameObject wall = Surface("GravityCurve", new Vector3(2, 0.5f, -10), new Vector3(1, 4, 6));
+		GameObject wall = Box("GravityCurve", new Vector3(2, 0.5f, -10), new Vector3(1, 4, 6));
 		Wait(0.1f);
 		Assert.True(Near(new Vector3(9.8f, 0, 0), Physics.gravity));
 		wall.tag = "Untagged";
@@ -78,12 +69,12 @@ public class ScriptTests
 		Launch();
 		Coins coins = Find("coinpositions").GetComponent<Coins>();
 		coins.GenerateCoins(10);
-		GameObject[] made = Host.SceneObjects().Where(o => o.name.StartsWith("coin") && o.name.Contains("_")).ToArray();
+		GameObject[] made = CoinsMade();
 		Assert.Equal(6, made.Length);
 		coins.DeleteCoin(made[0].transform);
 		Wait(0.02f);
 		coins.GenerateCoins(10);
-		Assert.Equal(6, Host.SceneObjects().Count(o => o.name.StartsWith("coin") && o.name.Contains("_")));
+		Assert.Equal(6, CoinsMade().Length);
 	}
 
 	[Fact]
