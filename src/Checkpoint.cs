@@ -369,9 +369,9 @@ public class Checkpoint : MonoBehaviour {
 			if (Mathf.Abs(playerCarVelocity.magnitude) < 0.5 && distanceCar < 2.5f) {
 				//player parked at good angle
 				if (        ( rotationCenter &&
-		                        ((angle > 0 && angle < 20) || (angle > 340 && angle <= 360)))
+		                        ((angle >= 0 && angle < 20) || (angle > 340 && angle <= 360)))
 				          || (!rotationCenter &&
-		                        ((angle > 0 && angle < 25) ||  (angle > 140 && angle < 202) ||   (angle > 334 && angle <=360)))
+		                        ((angle >= 0 && angle < 25) ||  (angle > 140 && angle < 202) ||   (angle > 334 && angle <=360)))
 				) {
 					other.enabled = false;
 					int score = 16;
@@ -401,7 +401,7 @@ public class Checkpoint : MonoBehaviour {
 					float min = 0;
 					//center rotation
 					if(rotationCenter){
-							if(angle > 0 && angle<20){
+							if(angle >= 0 && angle<20){
 								min = 0;
 								max = 20;
 							} else if(angle > 340 && angle <=360){
@@ -409,7 +409,7 @@ public class Checkpoint : MonoBehaviour {
 								max=360;
 							}
 					}else {
-							if(angle > 0 && angle<25){
+							if(angle >= 0 && angle<25){
 								min = 0;
 								max = 25;
 							} else if(angle > 140 && angle < 202){

@@ -8,6 +8,7 @@ public class RuleTests
 	// Spots turned as the car at the door (180) take forward parking only; others accept reversing.
 	[Theory]
 	[InlineData(180, 10, 0, 0, true)]
+	[InlineData(180, 0, 0, 0, true)]
 	[InlineData(180, 10, 1, 0, false)]
 	[InlineData(180, 10, 0, 2.6f, false)]
 	[InlineData(180, 170, 0, 0, false)]
