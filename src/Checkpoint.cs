@@ -421,17 +421,16 @@ public class Checkpoint : MonoBehaviour {
 							}
 					}
 
-					// The range midpoint normalises the score: for min 0, max 20 and angle 10, the
-					// midpoint is 10 and tAngle is 100.
+					// The offset from the nearer range edge over half the range gives the score: for
+					// min 0, max 20 and angle 10, the midpoint is 10 and tAngle is 100.
 					maxAngle = (max + min) / 2;
 					if(angle <= maxAngle){
-						offset = angle;
+						offset = angle - min;
 					} else if(angle>maxAngle){
 						offset = max - angle;
 					}
-					// A maxAngle of 0 would divide by zero, but every accepted angle sets min and
-					// max.
-					tAngle = ((offset*100) / maxAngle); 
+					// Half the range is never 0: every accepted angle sets min below max.
+					tAngle = ((offset*100) / (maxAngle - min)); 
 
 					time_s += (int)(tAngle * 2000 / 100.0f);
 					durability += (tAngle * 4 / 100.0f);

@@ -27,6 +27,7 @@ public class RuleTests
 	[InlineData(100, 10, 700, "very_good")]
 	[InlineData(100, 10, 1200, "excellent")]
 	[InlineData(100, 10, 1700, "perfect")]
+	[InlineData(100, 341, 700, "good")]
 	[InlineData(1, 0.5f, 0, "good")]
 	public void CelebrationFollowsLifeAngleAndPointCoins(int life, float angle, int extra, string celebration)
 	{
