@@ -999,6 +999,7 @@ public class Parking : MonoBehaviour
 		timeCount = Mathf.Clamp(timeCount - addTime, 0, 135);
 		added_score_x = -w / 2f;
 		added_time_x = -w / 2f;
+		added_title_x = -w / 2f;
 		// This direct increment only shows until the next updateTime call overwrites Game.time
 		// from timeCount.
 		Game.time += addTime;
