@@ -374,26 +374,25 @@ public class Checkpoint : MonoBehaviour {
 		                        ((angle >= 0 && angle < 25) ||  (angle > 140 && angle < 202) ||   (angle > 334 && angle <=360)))
 				) {
 					other.enabled = false;
-					int score = 16;
-					int time_s = 0;
+					int addTime = 16;
+					int addScore = 0;
 					float durability = 0;
 					string celebration = string.Empty;
 					switch (cf.followTransform.FindChild("Body").gameObject.renderer.material.GetTexture("_MainTex").name.Substring(3,4)) {
 					case "Car1":
-						score -= 4;
+						addTime -= 4;
 						break;
 					case "Car2":
 						break;
 					case "Car3":
-						score += 3;
+						addTime += 3;
 						break;
 					case "Car4":
-						score += 4;
+						addTime += 4;
 						break;
 					}
-					float tDurability = Game.carlife;
-					time_s += (int)(tDurability * 1900 / 100.0f);
-					durability += (tDurability * 2 / 100.0f);
+					addScore += (int)(Game.carlife * 1900 / 100.0f);
+					durability += (Game.carlife * 2 / 100.0f);
 					float tAngle = 0;
 					float maxAngle = 1;
 					float offset = 0;
@@ -432,31 +431,31 @@ public class Checkpoint : MonoBehaviour {
 					// Half the range is never 0: every accepted angle sets min below max.
 					tAngle = ((offset*100) / (maxAngle - min)); 
 
-					time_s += (int)(tAngle * 2000 / 100.0f);
+					addScore += (int)(tAngle * 2000 / 100.0f);
 					durability += (tAngle * 4 / 100.0f);
 
 					// Points coins are consumed by this park and reset.
-					time_s += extraPoints;
+					addScore += extraPoints;
 					extraPoints = 0;
 
-					if (time_s > 5500) {
+					if (addScore > 5500) {
 						celebration = "perfect";
-					} else if (time_s > 5000) {
+					} else if (addScore > 5000) {
 						celebration = "excellent";
-					} else if (time_s > 4500) {
+					} else if (addScore > 4500) {
 						celebration = "very_good";
 					} else {
 						// Only the lowest tier is raised to a 500 floor.
-						if (time_s < 500) {
-							time_s = 500;
+						if (addScore < 500) {
+							addScore = 500;
 						}
 						celebration = "good";
 					}
 					
-					// The final score comes only from durability clamped to 2..7; the per-model
+					// The bonus time comes only from durability clamped to 2..7; the per-model
 					// adjustment above is overwritten.
-					score = Mathf.Clamp((int)durability, 2, 7);
-					GameObject.Find ("parking").GetComponent<Parking> ().OnReceiveNewScore (celebration, score, time_s);
+					addTime = Mathf.Clamp((int)durability, 2, 7);
+					GameObject.Find ("parking").GetComponent<Parking> ().OnReceiveNewScore (celebration, addTime, addScore);
 					other.transform.root.SendMessage ("setActive", false);
 					adquireNewPosition ();
 				}
