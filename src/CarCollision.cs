@@ -31,12 +31,12 @@ public class CarCollision : MonoBehaviour
                 // Wall hits scale with speed: 5 m/s gives (int)11 * 10 = 110 damage, clamped to
                 // 0..75, so any crash caps life at 75.
                 Game.carlife = Mathf.Clamp(Game.carlife - 10 * ((int)(rigidbody.velocity.magnitude * 2.2f)), 0, 75);
-                transform.root.SendMessage("Crash", (double)1);
+                transform.root.SendMessage("Crash", 1.0);
                 break;
             case "staticCar":
                 // Parked-car hits cost 10 to 70, since the speed factor is clamped to 1..7.
                 Game.carlife = Mathf.Clamp(Game.carlife - 10 * Mathf.Clamp((int)(rigidbody.velocity.magnitude * 1.5f), 1, 7), 0, 75);
-                transform.root.SendMessage("Crash", (double)0);
+                transform.root.SendMessage("Crash", 0.0);
                 break;
         }
     }

@@ -194,7 +194,7 @@ public class Checkpoint : MonoBehaviour {
 			DestroyImmediate (cf.followTransform.gameObject);
 			{
 				// Random.Range with ints excludes the upper bound: car models 1..4, colours 1..6.
-				short caridx = (short)Random.Range(1,5);
+				int caridx = Random.Range(1,5);
 				GameObject playerCar = (GameObject)Instantiate(Resources.Load("Prefabs/Car" + caridx));
 				
 				cf.followTransform = playerCar.transform;
@@ -202,7 +202,7 @@ public class Checkpoint : MonoBehaviour {
 				playerCar.transform.position = tr.position;
 				playerCar.transform.rotation = tr.rotation;
 				
-				short colidx = (short)Random.Range(1,7);
+				int colidx = Random.Range(1,7);
 				playerCar.transform.FindChild("Body").gameObject.renderer.material.SetTexture("_MainTex", Resources.Load<Texture>("Textures/texCar"+caridx+"_" + colidx));
 				targetArrow.GetComponent<ArrowNextDestiny>().UpdatePlayer(playerCar.transform);
 				playerCar.SendMessage("setActive", true);
@@ -321,9 +321,9 @@ public class Checkpoint : MonoBehaviour {
 				randPos = Random.Range(0,carpositions.childCount);
 			}
 			carpositionsStates[randPos] = CarsPositionStates.STATIC_CAR;
-			short caridx = (short)Random.Range(1,5);
+			int caridx = Random.Range(1,5);
 			GameObject staticCar = (GameObject)Instantiate(Resources.Load("Prefabs/staticCar"+caridx));
-			short clridx = (short)Random.Range(1,7);
+			int clridx = Random.Range(1,7);
 			staticCar.transform.GetChild(0).renderer.material.SetTexture("_MainTex",Resources.Load<Texture>("Textures/texCar"+caridx+"_"+ clridx));
 			staticCar.transform.rotation = carpositions.transform.GetChild(randPos).transform.rotation;
 			// About half of the static cars are turned 180 degrees, and each is pushed up to 0.5

@@ -56,7 +56,7 @@ public class Coins : MonoBehaviour
                 randPos = Random.Range(0, coinPositionsStates.Length);
             }
             coinPositionsStates[randPos] = true;
-            short coin = (short)Random.Range(1, 4);
+            int coin = Random.Range(1, 4);
             GameObject curCoin = Instantiate(Resources.Load("Prefabs/Coin" + coin)) as GameObject;
             curCoin.transform.position = coinpositions.transform.GetChild(randPos).transform.position;
             curCoin.transform.rotation = coinpositions.transform.GetChild(randPos).transform.rotation;

@@ -71,7 +71,7 @@ public class Parking : MonoBehaviour
 	private string _sAddedScore, _sAddedTime;
 	private Texture _tAddedScoreTexture, _tAddedCoinTexture;
 	private Rect _rAddedScoretitleTexture, _rAddedCointitleTexture;
-	private short lastSecondWarned = 12;
+	private int lastSecondWarned = 12;
 	private float alphaHurryUp = 1f;
 	private bool endSplash = false;
 	private float adOffsetY = 35f;
@@ -193,10 +193,10 @@ public class Parking : MonoBehaviour
 
 			// Random.Range with ints excludes the upper bound, so car prefabs are numbered 1 to 4
 			// and textures 1 to 6.
-			short carNumber = (short)Random.Range(1, 5);
+			int carNumber = Random.Range(1, 5);
 			GameObject newCar = (GameObject)Instantiate(Resources.Load("Prefabs/outsideCar" + carNumber));
 			newCar.name = "outsideCar";
-			short textureIndex = (short)Random.Range(1, 7);
+			int textureIndex = Random.Range(1, 7);
 			newCar.transform.GetChild(0).renderer.material.SetTexture("_MainTex", Resources.Load<Texture>("Textures/texCar" + carNumber + "_" + textureIndex));
 
 			string roadPath = ("road");
@@ -236,7 +236,7 @@ public class Parking : MonoBehaviour
 	void changeOutsideCarTexture(TweenEvent data)
 	{
 		GameObject myCarInfo = (GameObject)((object[])data.parms)[0];
-		short textureIndex = (short)Random.Range(1, 4);
+		int textureIndex = Random.Range(1, 4);
 		myCarInfo.renderer.material.SetTexture("_MainTex", Resources.Load<Texture>("texCar" + ((object[])data.parms)[1].ToString() + "_" + textureIndex.ToString()));
 	}
 
@@ -283,10 +283,10 @@ public class Parking : MonoBehaviour
 
 		/* Random car */
 
-		short carNumber = (short)Random.Range(1, 5);
+		int carNumber = Random.Range(1, 5);
 		GameObject newCar = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/Car" + carNumber));
 
-		short textureIndex = (short)Random.Range(1, 7);
+		int textureIndex = Random.Range(1, 7);
 		Transform body = newCar.transform.FindChild("Body");
 		if (body)
 		{
@@ -923,7 +923,7 @@ public class Parking : MonoBehaviour
 				if (Game.time <= 10 && lastSecondWarned != Game.time)
 				{
 					OnGUI_Sound(timeUpWarning);
-					lastSecondWarned = (short)Game.time;
+					lastSecondWarned = Game.time;
 				}
 			}
 		}
