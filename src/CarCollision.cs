@@ -17,10 +17,8 @@ public class CarCollision : MonoBehaviour
     void OnTriggerEnter(Collider other)
     {
         var rigidbody = transform.root.rigidbody;
-        Vector3 v = rigidbody.velocity;
-
         // Near-stationary contacts are ignored so touching while parked costs nothing.
-        if (v.magnitude < .1)
+        if (rigidbody.velocity.magnitude < .1)
         {
             return;
         }

@@ -91,11 +91,11 @@ public class Checkpoint : MonoBehaviour {
 			}
 		}
 		carpositionsStates = null;
-		transform.position = new Vector3 (0, 0, 0);
+		transform.position = Vector3.zero;
 		targetArrow.parent = null;
 		targetArrow.GetComponent<ArrowNextDestiny> ().UpdateTarget (null);
 		targetArrow.GetComponent<ArrowNextDestiny> ().UpdatePlayer (null);
-		targetArrow.position = new Vector3 (0, 0, 0);
+		targetArrow.position = Vector3.zero;
 	}
 
 	public void initializeCarPositionsStates()

@@ -751,12 +751,10 @@ public class Parking : MonoBehaviour
             }
             if (elTouch.phase == TouchPhase.Began)
             {
-                Vector2  
-                tp = elTouch.position;
                 // Touch positions have their origin at the bottom left and GUI rects at the top
                 // left, so y is flipped before the hit test. On a 480 px screen, a touch at y=100
                 // becomes y=380.
-                Vector2 betterGuiTouch = new Vector2(tp.x, Screen.height - elTouch.position.y);                
+                Vector2 betterGuiTouch = new Vector2(elTouch.position.x, Screen.height - elTouch.position.y);                
                 if (rectArea.Contains(betterGuiTouch))
                 {
                     buttonStates[btnName] = elTouch.fingerId;
