@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// The rules that the jobs rest on: parking, scoring, crashes, coins, the clock and Escape.
+// The rules that the features rest on: parking, scoring, crashes, coins, the clock and Escape.
 public class RuleTests
 {
 	// Spots turned as the car at the door (180) take forward parking only; others accept reversing.

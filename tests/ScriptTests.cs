@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// The scripts that the driving job rests on, each as the scene runs it.
+// The scripts that driving rests on, each as the scene runs it.
 public class ScriptTests
 {
 	[Fact]

@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// One test a job of the game, through the example's scene and the game's own buttons.
-public class JobTests
+// One test a feature of the game, through the example's scene and the game's own buttons.
+public class FeatureTests
 {
 	[Fact]
 	public void SplashOpensSponsorThenMainMenuWithMusicAndCars()
