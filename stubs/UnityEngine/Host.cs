@@ -104,20 +104,21 @@ namespace UnityEngine
 			drawing.Add(string.Format(CultureInfo.InvariantCulture, "{0} {1:0.##} {2:0.##} {3:0.##} {4:0.##}{5}", what, r.x, r.y, r.width, r.height, after));
 		}
 
-		static List<MonoBehaviour> Scripts()
+		// The components of type T on the active scene objects, in scene order.
+		static List<T> SceneComponents<T>() where T : Component
 		{
-			List<MonoBehaviour> scripts = new List<MonoBehaviour>();
+			List<T> found = new List<T>();
 			foreach (GameObject o in SceneObjects()) {
 				foreach (Component c in o.components) {
-					if (c is MonoBehaviour) scripts.Add((MonoBehaviour)c);
+					if (c is T) found.Add((T)c);
 				}
 			}
-			return scripts;
+			return found;
 		}
 
 		static void Call(string message)
 		{
-			foreach (MonoBehaviour script in Scripts()) {
+			foreach (MonoBehaviour script in SceneComponents<MonoBehaviour>()) {
 				// Enabled is read again after Start, which may switch the script off.
 				if (script && script.enabled && script.gameObject.activeInHierarchy && Started(script) && script.enabled) {
 					Invoke(script, FindMethod(script, message, null), null);
@@ -176,16 +177,7 @@ namespace UnityEngine
 			if (script) Invoke(script, FindMethod(script, name, null), null);
 		}
 
-		internal static List<Collider> Colliders()
-		{
-			List<Collider> colliders = new List<Collider>();
-			foreach (GameObject o in SceneObjects()) {
-				foreach (Component c in o.components) {
-					if (c is Collider && ((Collider)c).enabled) colliders.Add((Collider)c);
-				}
-			}
-			return colliders;
-		}
+		internal static List<Collider> Colliders() { return SceneComponents<Collider>().FindAll(c => c.enabled); }
 
 		// Moves the bodies, then sends trigger messages for each pair where one side is a trigger
 		// and one side has a body.
